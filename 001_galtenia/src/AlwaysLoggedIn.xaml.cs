@@ -50,7 +50,7 @@ namespace galtenia
             Dictionary<string, string> logcredentials = new Dictionary<string, string>
             {
                 {"Uname",   Preferences.Get("Username","") },
-                {"UPass",   Preferences.Get("Password","") },
+                {"UPass",   await LoginPage.GetSavedPasswordAsync() },
                 {"Lang",    lang },
                 {"MobileVersion",   2.11.ToString() },
                 {"MacID",   Preferences.Get("macid","") }

@@ -343,7 +343,7 @@ namespace galtenia
         /// A password stored by older code in plain Preferences is moved into SecureStorage on
         /// first read. It is returned even if the move fails.
         /// </summary>
-        private static async Task<string> GetSavedPasswordAsync()
+        internal static async Task<string> GetSavedPasswordAsync()
         {
             if (Preferences.ContainsKey("Password"))
             {
