@@ -56,16 +56,6 @@ namespace Host
             queue.Add((callback, state));
         }
 
-        public override void Send(SendOrPostCallback callback, object state)
-        {
-            if (IsCurrent)
-            {
-                callback(state);
-                return;
-            }
-            Invoke(() => callback(state));
-        }
-
         public override SynchronizationContext CreateCopy() => this;
 
         public override void OperationStarted() => Changed(() => operations++);
