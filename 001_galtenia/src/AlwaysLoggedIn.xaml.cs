@@ -46,6 +46,7 @@ namespace galtenia
                 lang = "ar";
                 FlowDirection = FlowDirection.RightToLeft;
             }
+            LoginPage.lang = lang;
 
             Dictionary<string, string> logcredentials = new Dictionary<string, string>
             {

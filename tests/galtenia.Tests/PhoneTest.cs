@@ -45,6 +45,7 @@ namespace galtenia.Tests
             // A phone set to English, as each new process starts.
             CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("en");
             AppResources.Culture = null;
+            LoginPage.lang = null;
         }
 
         protected static string ServerUrl => server.Value;

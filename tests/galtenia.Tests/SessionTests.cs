@@ -43,6 +43,21 @@ namespace galtenia.Tests
         }
 
         [Fact]
+        public async Task AlwaysSignedInAtStartAsksTheServiceInTheSavedLanguage()
+        {
+            Preferences.Set("Username", "ali");
+            await SecureStorage.SetAsync("Password", "ali123");
+            Preferences.Set("AlwaysLoggedIn", true);
+            Preferences.Set("LoggedIn", true);
+            var phone = StartSetUp(picker: 1);
+            Assert.IsType<AttendanceMap>(phone.Shown);
+
+            Environment.SetEnvironmentVariable("GALTENIA_LOCATION", FarAway);
+            Do(phone, "tap", "btn_getclock");
+            Assert.Equal("أنت لست ضمن نطاق أي من ساعات الحضور الخاصة بك", phone.Alert.Message);
+        }
+
+        [Fact]
         public void FingerprintSignsInWithTheRememberedCredentials()
         {
             SignedIn(remember: true);
