@@ -53,7 +53,7 @@ namespace galtenia
                 {"Uname",   Preferences.Get("Username","") },
                 {"UPass",   await LoginPage.GetSavedPasswordAsync() },
                 {"Lang",    lang },
-                {"MobileVersion",   2.11.ToString() },
+                {"MobileVersion",   2.11.ToString(CultureInfo.InvariantCulture) },
                 {"MacID",   Preferences.Get("macid","") }
             };
             List<Dictionary<string, string>> json = new List<Dictionary<string, string>>();
@@ -65,7 +65,17 @@ namespace galtenia
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(json), Encoding.UTF8);
 
-            var httpResponse = await client.PostAsync(url, httpContent); //post
+            HttpResponseMessage httpResponse;
+            try
+            {
+                httpResponse = await client.PostAsync(url, httpContent); //post
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("", resmgr.Value.GetString("Connectionerrormessage", ci), "ok");
+                GoToLoginPage();
+                return;
+            }
             if (httpResponse.IsSuccessStatusCode)
             {
                 LoginPage.employee = JsonConvert.DeserializeObject<classes.PostLoginResult>(httpResponse.Content.ReadAsStringAsync().Result).ostLoginResult; //deserialize
@@ -95,7 +105,7 @@ namespace galtenia
 
                             var task = Geolocation.GetLocationAsync(request);
                             //wait up to 120 seconds for location
-                            if (await Task.WhenAny(task, timeoutTask) == timeoutTask)
+                            if (await Task.WhenAny(task, timeoutTask) == timeoutTask || task.Result == null)
                             {
                                 await DisplayAlert("", resmgr.Value.GetString("somethingwrongmessage", ci), "ok");
                                 GoToLoginPage();
@@ -134,10 +144,9 @@ namespace galtenia
                     {
                         if(statusLocation != PermissionStatus.Unknown)
                         {
-                            await DisplayAlert("", resmgr.Value.GetString("InternetMessage", ci), "ok");
-                            GoToLoginPage();
+                            await DisplayAlert("", resmgr.Value.GetString("locationmessage", ci), "ok");
                         }
-                        
+                        GoToLoginPage();
                     }
                 }
                 else
@@ -145,6 +154,11 @@ namespace galtenia
                     await DisplayAlert("", LoginPage.employee.Message, "ok");
                     GoToLoginPage();
                 }
+            }
+            else
+            {
+                await DisplayAlert("", resmgr.Value.GetString("somethingwrongmessage", ci), "ok");
+                GoToLoginPage();
             }
         }
 

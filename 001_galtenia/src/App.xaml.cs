@@ -30,7 +30,7 @@ namespace galtenia
                 }
                 else
                 {
-                    MainPage = new NavigationPage(new AlwaysLoggedIn() { FlowDirection = FlowDirection.LeftToRight });
+                    MainPage = new NavigationPage(new AlwaysLoggedIn() { FlowDirection = Preferences.Get("picker", 0) == 1 ? FlowDirection.RightToLeft : FlowDirection.LeftToRight });
                 }
             }
             else

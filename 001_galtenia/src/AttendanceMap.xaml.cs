@@ -58,14 +58,14 @@ namespace galtenia {
                 string strResultJson = await Client.GetStringAsync(strURL);
                 this.list = global::Newtonsoft.Json.JsonConvert.DeserializeObject<global::System.Collections.Generic.List<global::galtenia.classes.AttendanceClockList>>(strResultJson);
                 foreach (global::galtenia.classes.AttendanceClockList clocklist in this.list) {
-                    global::Xamarin.Forms.Maps.Position position = new global::Xamarin.Forms.Maps.Position(double.Parse(clocklist.VOLTLatitude), double.Parse(clocklist.VOLTLongitude));
+                    global::Xamarin.Forms.Maps.Position position = new global::Xamarin.Forms.Maps.Position(double.Parse(clocklist.VOLTLatitude, global::System.Globalization.CultureInfo.InvariantCulture), double.Parse(clocklist.VOLTLongitude, global::System.Globalization.CultureInfo.InvariantCulture));
                     map_attendance.Pins.Add(new Xamarin.Forms.Maps.Pin {
                         Label = clocklist.ClockName,
                         Position = position
                     });
                     map_attendance.Circle.Add(new classes.CustomCircle {
                         Position = position,
-                        Radius = double.Parse(clocklist.DistanceFromClock)
+                        Radius = double.Parse(clocklist.DistanceFromClock, global::System.Globalization.CultureInfo.InvariantCulture)
                     });
                 }
                 if (!this.IsLocationAvailable()) {
@@ -73,6 +73,7 @@ namespace galtenia {
                 }
             }
             catch (Exception Ex) {
+                await this.DisplayAlert("", Ex.Message, "ok");
             }
         }
         
@@ -108,10 +109,10 @@ namespace galtenia {
                             ConnectionTypestate = "2";
                         }
 
-                        global::Plugin.Geolocator.Abstractions.Position pos = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(global::System.TimeSpan.FromSeconds(10000), null, false);
+                        global::Plugin.Geolocator.Abstractions.Position pos = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(global::System.TimeSpan.FromSeconds(10000), cancelSrc.Token, false);
                         string strURL = ((((((global::Xamarin.Essentials.Preferences.Get("Url", "") + "/public/voltserviceimpl.svc/ValidateLocation?MobileLatitude=") 
-                                    + pos.Latitude.ToString()) 
-                                    + ("&MobileLongitude=" + pos.Longitude.ToString())) 
+                                    + pos.Latitude.ToString(global::System.Globalization.CultureInfo.InvariantCulture)) 
+                                    + ("&MobileLongitude=" + pos.Longitude.ToString(global::System.Globalization.CultureInfo.InvariantCulture))) 
                                     + ("&UserID=" + LoginPage.employee.EmployeeID)) 
                                     + ("&lang=" + LoginPage.lang)) 
                                     + ("&ConnectionStatus=" + ConnectionTypestate));
@@ -123,7 +124,7 @@ namespace galtenia {
                         Client.DefaultRequestHeaders.Accept.Add(new global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                         string strResultJson = await Client.GetStringAsync(strURL);
                         this.list2 = global::Newtonsoft.Json.JsonConvert.DeserializeObject<global::System.Collections.Generic.List<global::galtenia.classes.ClockList>>(strResultJson);
-                        if (this.list2.Count > 0) {
+                        if (this.list2 != null && this.list2.Count > 0) {
                             if ((this.list2 != null)) {
                                 this.clockid = this.list2[0].ClockID;
                             }
@@ -186,6 +187,10 @@ namespace galtenia {
                                 }
                             }
                         }
+                        else {
+                            await this.DisplayAlert("", resmgr.Value.GetString("somethingwrongmessage", ci), "ok");
+                            this.btn_getclock.IsEnabled = true;
+                        }
                     }
                     
                 }
@@ -212,8 +217,8 @@ namespace galtenia {
                             }
                             Plugin.Geolocator.Abstractions.Position pos = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(global::System.TimeSpan.FromSeconds(10000), null, false);
                             string strURL = ((((((((global::Xamarin.Essentials.Preferences.Get("Url", "") + "/public/voltserviceimpl.svc/InsertPunchAttendance?MobileLatitude=") 
-                                        + pos.Latitude.ToString()) 
-                                        + ("&MobileLongitude=" + pos.Longitude.ToString())) 
+                                        + pos.Latitude.ToString(global::System.Globalization.CultureInfo.InvariantCulture)) 
+                                        + ("&MobileLongitude=" + pos.Longitude.ToString(global::System.Globalization.CultureInfo.InvariantCulture))) 
                                         + ("&UserID=" + LoginPage.employee.EmployeeID)) 
                                         + ("&EmployeeCardCode=" + LoginPage.employee.EmployeeID)) 
                                         + ("&TranTypeID=" + trantype)) 

@@ -180,9 +180,9 @@ namespace galtenia
                             macid = Preferences.Get("macid", "");
                         }
                         // The first sign-in sends an empty MacID. After a successful sign-in it is
-                        // set once from employee data and reused. 2.11.ToString() is formatted
-                        // with the current thread culture.
-                        Dictionary<string, string> dic = new Dictionary<string, string>() { { "Uname", username }, { "UPass", password }, { "Lang", lang } , { "MobileVersion", 2.11.ToString() }, { "MacID", macid } };   
+                        // set once from employee data and reused. The version is sent with a dot
+                        // whatever the phone's culture.
+                        Dictionary<string, string> dic = new Dictionary<string, string>() { { "Uname", username }, { "UPass", password }, { "Lang", lang } , { "MobileVersion", 2.11.ToString(CultureInfo.InvariantCulture) }, { "MacID", macid } };   
                        
                         
                         List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
@@ -284,7 +284,11 @@ namespace galtenia
                                 }
                                 else if (status2 != PermissionStatus.Unknown)
                                 {
-                                    await DisplayAlert("", resmgr.Value.GetString("InternetMessage", ci), "ok");
+                                    await DisplayAlert("", resmgr.Value.GetString("locationmessage", ci), "ok");
+                                    btn_login.IsEnabled = true;
+                                }
+                                else
+                                {
                                     btn_login.IsEnabled = true;
                                 }
 
@@ -294,6 +298,11 @@ namespace galtenia
                                 await DisplayAlert("", employee.Message, "ok");
                                 btn_login.IsEnabled = true;
                             }
+                        }
+                        else
+                        {
+                            await DisplayAlert("", resmgr.Value.GetString("somethingwrongmessage", ci), "ok");
+                            btn_login.IsEnabled = true;
                         }
                     }
                     catch (Exception w)

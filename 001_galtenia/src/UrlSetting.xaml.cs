@@ -60,13 +60,13 @@ namespace galtenia
             InitializeComponent();
             try
             {
-                urlused = entry_url.Text + "/public/voltserviceimpl.svc/";
-
                 if (Preferences.ContainsKey("Url"))
                 {
                     entry_url.Text = Preferences.Get("Url", "");
                     languagePicker.SelectedIndex = Preferences.Get("picker", 0);
                 }
+                urlused = entry_url.Text + "/public/voltserviceimpl.svc/";
+
                 // Index 1 is the second picker item; every other index, including -1, falls back
                 // to English left-to-right.
                 if (languagePicker.SelectedIndex == 1)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Linq;
 using galtenia;
@@ -23,6 +24,12 @@ namespace galtenia.Tests
             Assert.Equal(WrongCredentials, phone.Alert.Message);
             phone.Do("yes");
 
+            Preferences.Set("Url", ServerUrl + "/missing");
+            SignIn(phone, "ali", "ali123");
+            Assert.Equal(Text("somethingwrongmessage"), phone.Alert.Message);
+            phone.Do("yes");
+            Preferences.Set("Url", ServerUrl);
+
             Environment.SetEnvironmentVariable("GALTENIA_NETWORK", "none");
             SignIn(phone, "ali", "ali123");
             Assert.Equal(Text("InternetMessage"), phone.Alert.Message);
@@ -31,7 +38,7 @@ namespace galtenia.Tests
 
             Environment.SetEnvironmentVariable("GALTENIA_PERMISSION", "denied");
             SignIn(phone, "ali", "ali123");
-            Assert.Equal(Text("InternetMessage"), phone.Alert.Message);
+            Assert.Equal(Text("locationmessage"), phone.Alert.Message);
             phone.Do("yes");
             Environment.SetEnvironmentVariable("GALTENIA_PERMISSION", "granted");
 
@@ -77,9 +84,12 @@ namespace galtenia.Tests
         [Fact]
         public void MapShowsEachClockOfTheEmployeeAtTheCurrentPosition()
         {
+            // A phone whose number format writes 31,954 reads the service's 31.9539 all the same.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             var map = Find<CustomMap>(SignedIn(), "map_attendance");
 
             Assert.Equal(new[] { "Head office", "Warehouse" }, map.Pins.Select(pin => pin.Label));
+            Assert.Equal(new[] { 31.9539, 32.0728 }, map.Pins.Select(pin => pin.Position.Latitude));
             Assert.Equal(new[] { 150.0, 300.0 }, map.Circle.Select(circle => circle.Radius));
             Assert.Equal(31.954, map.VisibleRegion.Center.Latitude);
         }
@@ -110,6 +120,8 @@ namespace galtenia.Tests
         [Fact]
         public void PunchIsRecordedThenSignsOutOrFindsTheClockAgain()
         {
+            // The position goes to the service as 31.954 on a phone that writes 31,954.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             var phone = SignedIn();
             Do(phone, "tap", "btn_getclock");
             Do(phone, "tap", "btn_workin");

@@ -42,7 +42,8 @@ namespace galtenia.Tests
             {
                 Environment.SetEnvironmentVariable(name, null);
             }
-            // A phone set to English, as each new process starts.
+            // A phone set to English, as each new process starts, with the machine's number format.
+            CultureInfo.DefaultThreadCurrentCulture = null;
             CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("en");
             AppResources.Culture = null;
             LoginPage.lang = null;

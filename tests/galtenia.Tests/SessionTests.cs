@@ -40,6 +40,18 @@ namespace galtenia.Tests
             Assert.Equal(WrongCredentials, phone.Alert.Message);
             phone.Do("yes");
             Assert.IsType<LoginPage>(phone.Shown);
+
+            Preferences.Set("Url", ServerUrl + "/missing");
+            phone = Start();
+            Assert.Equal(Text("somethingwrongmessage"), phone.Alert.Message);
+            phone.Do("yes");
+            Assert.IsType<LoginPage>(phone.Shown);
+
+            Preferences.Set("Url", "http://127.0.0.1:1");
+            phone = Start();
+            Assert.Equal(Text("Connectionerrormessage"), phone.Alert.Message);
+            phone.Do("yes");
+            Assert.IsType<LoginPage>(phone.Shown);
         }
 
         [Fact]

@@ -46,6 +46,7 @@ namespace galtenia.Tests
 
             Assert.IsType<UrlSetting>(phone.Shown);
             Assert.Equal(ServerUrl, Find<Entry>(phone, "entry_url").Text);
+            Assert.Equal(ServerUrl + "/public/voltserviceimpl.svc/", UrlSetting.urlused);
             Assert.Equal(1, Find<Picker>(phone, "languagePicker").SelectedIndex);
             Assert.Equal(FlowDirection.RightToLeft, phone.Shown.FlowDirection);
         }
