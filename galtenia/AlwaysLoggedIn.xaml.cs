@@ -78,7 +78,7 @@ namespace galtenia
             }
             if (httpResponse.IsSuccessStatusCode)
             {
-                LoginPage.employee = JsonConvert.DeserializeObject<classes.PostLoginResult>(httpResponse.Content.ReadAsStringAsync().Result).ostLoginResult; //deserialize
+                LoginPage.employee = JsonConvert.DeserializeObject<classes.PostLoginResult>(httpResponse.Content.ReadAsStringAsync().Result).Employee; //deserialize
 
                 if (LoginPage.employee.Success == "true")
                 {

@@ -203,9 +203,9 @@ namespace galtenia
                         if (response.IsSuccessStatusCode == true)
                         {
                             string json = response.Content.ReadAsStringAsync().Result;
-                            // The response wraps the result in a property named ostLoginResult.
+                            // The response wraps the result in a property named PostLoginResult.
                             // employee is static, so it stays available to later pages.
-                            var C = Newtonsoft.Json.JsonConvert.DeserializeObject<classes.PostLoginResult>(json).ostLoginResult;
+                            var C = Newtonsoft.Json.JsonConvert.DeserializeObject<classes.PostLoginResult>(json).Employee;
                             employee = C;
                             // Success arrives as a string, so only the exact text "true" counts as
                             // a successful sign-in.

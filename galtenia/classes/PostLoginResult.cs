@@ -11,16 +11,16 @@ namespace galtenia.classes
         /// Reply wrapper: the employee object sits under the "PostLoginResult" key.
         /// </summary>
         [Newtonsoft.Json.JsonConstructor]
-        public PostLoginResult(EmployeeClass ostLoginResult)
+        public PostLoginResult(EmployeeClass employee)
         {
-            this.ostLoginResult = ostLoginResult;
+            this.Employee = employee;
         }
 
         /// <summary>
-        /// The property name lacks the leading letter, but the attribute still binds it to
+        /// A member can't share its class's name, so the attribute binds this property to
         /// "PostLoginResult".
         /// </summary>
         [JsonProperty("PostLoginResult")]
-        public EmployeeClass ostLoginResult { get; set; }
+        public EmployeeClass Employee { get; set; }
     }
 }
