@@ -162,7 +162,6 @@ namespace galtenia
             btn_login.IsEnabled = false;
             if (ClassPublic.Connectivity2() == true)
             {
-                Button b = this.FindByName<Button>("btn_login");
                 if (string.IsNullOrWhiteSpace(username) || string.IsNullOrWhiteSpace(password))
                 {
                     await App.Current.MainPage.DisplayAlert("", resmgr.Value.GetString("EnterEandPmessage", ci), "ok");
@@ -205,8 +204,7 @@ namespace galtenia
                             string json = response.Content.ReadAsStringAsync().Result;
                             // The response wraps the result in a property named PostLoginResult.
                             // employee is static, so it stays available to later pages.
-                            var C = Newtonsoft.Json.JsonConvert.DeserializeObject<classes.PostLoginResult>(json).Employee;
-                            employee = C;
+                            employee = Newtonsoft.Json.JsonConvert.DeserializeObject<classes.PostLoginResult>(json).Employee;
                             // Success arrives as a string, so only the exact text "true" counts as
                             // a successful sign-in.
                             if (employee.Success == "true")
