@@ -56,14 +56,14 @@ namespace galtenia
                 {"MobileVersion",   2.11.ToString(CultureInfo.InvariantCulture) },
                 {"MacID",   Preferences.Get("macid","") }
             };
-            List<Dictionary<string, string>> json = new List<Dictionary<string, string>>();
-            json.Add(logcredentials);
+            List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
+            list.Add(logcredentials);
             string url = Preferences.Get("Url", "") + path + "PostLogin";
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Add("Request-Timeout", "15000");
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(json), Encoding.UTF8);
+            HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(list), Encoding.UTF8);
 
             HttpResponseMessage httpResponse;
             try

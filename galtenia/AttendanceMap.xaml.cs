@@ -10,7 +10,7 @@ namespace galtenia {
         
         private static readonly global::System.Lazy<global::System.Resources.ResourceManager> resmgr = new global::System.Lazy<global::System.Resources.ResourceManager>(() => new global::System.Resources.ResourceManager(ResourceId, global::System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(global::galtenia.Helpers.TranslateExtension)).Assembly));
         
-        private global::System.Collections.Generic.List<global::galtenia.classes.ClockList> list2 = new global::System.Collections.Generic.List<global::galtenia.classes.ClockList>();
+        private global::System.Collections.Generic.List<global::galtenia.classes.ClockList> foundClocks = new global::System.Collections.Generic.List<global::galtenia.classes.ClockList>();
         
         private global::System.Collections.Generic.List<global::galtenia.classes.AttendanceClockList> list = new global::System.Collections.Generic.List<global::galtenia.classes.AttendanceClockList>();
         
@@ -99,7 +99,7 @@ namespace galtenia {
                     this.btn_getclock.IsEnabled = true;
                     return;
                 }
-                if (classes.ClassPublic.Connectivity2()) {
+                if (classes.ClassPublic.HasInternet()) {
                     global::System.Threading.CancellationTokenSource cancelSrc = new global::System.Threading.CancellationTokenSource();
                     using (var dialog = Acr.UserDialogs.UserDialogs.Instance.Loading("", cancelSrc.Cancel, "Cancel loading", true, Acr.UserDialogs.MaskType.Black)) {
                         string ConnectionTypestate = "2";
@@ -123,66 +123,66 @@ namespace galtenia {
                         Client.DefaultRequestHeaders.Accept.Clear();
                         Client.DefaultRequestHeaders.Accept.Add(new global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                         string strResultJson = await Client.GetStringAsync(strURL);
-                        this.list2 = global::Newtonsoft.Json.JsonConvert.DeserializeObject<global::System.Collections.Generic.List<global::galtenia.classes.ClockList>>(strResultJson);
-                        if (this.list2 != null && this.list2.Count > 0) {
-                            if ((this.list2 != null)) {
-                                this.clockid = this.list2[0].ClockID;
+                        this.foundClocks = global::Newtonsoft.Json.JsonConvert.DeserializeObject<global::System.Collections.Generic.List<global::galtenia.classes.ClockList>>(strResultJson);
+                        if (this.foundClocks != null && this.foundClocks.Count > 0) {
+                            if ((this.foundClocks != null)) {
+                                this.clockid = this.foundClocks[0].ClockID;
                             }
-                            if (((this.list2[0].strMessage == "") 
-                                        && (this.list2 != null))) {
+                            if (((this.foundClocks[0].strMessage == "") 
+                                        && (this.foundClocks != null))) {
                                 if ((Xamarin.Forms.Device.RuntimePlatform == "iOS")) {
                                     this.map_attendance.HeightRequest = 300;
                                 }
-                                if (((this.list2[0].WorkIn == null) 
-                                            || (this.list2[0].WorkIn == ""))) {
-                                    if (((this.list2[0].WorkOut == null) 
-                                                || (this.list2[0].WorkOut == ""))) {
+                                if (((this.foundClocks[0].WorkIn == null) 
+                                            || (this.foundClocks[0].WorkIn == ""))) {
+                                    if (((this.foundClocks[0].WorkOut == null) 
+                                                || (this.foundClocks[0].WorkOut == ""))) {
                                         this.btn_workin.IsVisible = false;
                                         this.btn_workout.IsVisible = false;
                                     }
                                 }
-                                if (((this.list2[0].BreakIn == null) 
-                                            || (this.list2[0].BreakIn == ""))) {
-                                    if (((this.list2[0].BreakOut == null) 
-                                                || (this.list2[0].BreakOut == ""))) {
+                                if (((this.foundClocks[0].BreakIn == null) 
+                                            || (this.foundClocks[0].BreakIn == ""))) {
+                                    if (((this.foundClocks[0].BreakOut == null) 
+                                                || (this.foundClocks[0].BreakOut == ""))) {
                                         this.btn_breakin.IsVisible = false;
                                         this.btn_breakout.IsVisible = false;
                                     }
                                 }
-                                if (((this.list2[0].LeaveIn == null) 
-                                            || (this.list2[0].LeaveIn == ""))) {
-                                    if (((this.list2[0].LeaveOut == null) 
-                                                || (this.list2[0].LeaveOut == ""))) {
+                                if (((this.foundClocks[0].LeaveIn == null) 
+                                            || (this.foundClocks[0].LeaveIn == ""))) {
+                                    if (((this.foundClocks[0].LeaveOut == null) 
+                                                || (this.foundClocks[0].LeaveOut == ""))) {
                                         this.btn_leaveout.IsVisible = false;
                                         this.btn_leavin.IsVisible = false;
                                     }
                                 }
-                                if (((this.list2[0].SickIn == null) 
-                                            || (this.list2[0].SickIn == ""))) {
-                                    if (((this.list2[0].SickOut == null) 
-                                                || (this.list2[0].SickOut == ""))) {
+                                if (((this.foundClocks[0].SickIn == null) 
+                                            || (this.foundClocks[0].SickIn == ""))) {
+                                    if (((this.foundClocks[0].SickOut == null) 
+                                                || (this.foundClocks[0].SickOut == ""))) {
                                         this.btn_sickin.IsVisible = false;
                                         this.btn_sickout.IsVisible = false;
                                     }
                                 }
-                                if (((this.list2[0].BusinessIn == null) 
-                                            || (this.list2[0].BusinessIn == ""))) {
-                                    if (((this.list2[0].BusinessOut == null) 
-                                                || (this.list2[0].BusinessOut == ""))) {
+                                if (((this.foundClocks[0].BusinessIn == null) 
+                                            || (this.foundClocks[0].BusinessIn == ""))) {
+                                    if (((this.foundClocks[0].BusinessOut == null) 
+                                                || (this.foundClocks[0].BusinessOut == ""))) {
                                         this.btn_businessin.IsVisible = false;
                                         this.btn_businessout.IsVisible = false;
                                     }
                                 }
                                 this.btn_getclock.IsVisible = false;
                                 this.grid_punchbuttons.IsVisible = true;
-                                this.lbl_clock.Text = this.list2[0].ClockName;
+                                this.lbl_clock.Text = this.foundClocks[0].ClockName;
                                 this.lbl_clock.IsVisible = true;
                                 global::Xamarin.Essentials.Preferences.Set("lat", pos.Latitude.ToString());
                                 global::Xamarin.Essentials.Preferences.Set("long", pos.Longitude.ToString());
                             }
                             else {
-                                if ((this.list2[0].strMessage != "")) {
-                                    await this.DisplayAlert("", this.list2[0].strMessage, "ok");
+                                if ((this.foundClocks[0].strMessage != "")) {
+                                    await this.DisplayAlert("", this.foundClocks[0].strMessage, "ok");
                                     this.btn_getclock.IsEnabled = true;
                                 }
                             }
@@ -207,7 +207,7 @@ namespace galtenia {
         
         public async void InsertPunchAttendance(string trantype) {
             try {
-                if (classes.ClassPublic.Connectivity2()) {
+                if (classes.ClassPublic.HasInternet()) {
                     using (var dialog = Acr.UserDialogs.UserDialogs.Instance.Loading("Loading", null, null, true, Acr.UserDialogs.MaskType.Black)) {
                         global::Xamarin.Essentials.Location location = await global::Xamarin.Essentials.Geolocation.GetLocationAsync(new global::Xamarin.Essentials.GeolocationRequest(global::Xamarin.Essentials.GeolocationAccuracy.Lowest));
                         if ((location != null)) {
@@ -255,43 +255,43 @@ namespace galtenia {
         }
         
         private void btn_workin_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].WorkIn);
+            this.InsertPunchAttendance(this.foundClocks[0].WorkIn);
         }
         
         private void btn_workout_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].WorkOut);
+            this.InsertPunchAttendance(this.foundClocks[0].WorkOut);
         }
         
         private void btn_breakin_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].BreakIn);
+            this.InsertPunchAttendance(this.foundClocks[0].BreakIn);
         }
         
         private void btn_breakout_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].BreakOut);
+            this.InsertPunchAttendance(this.foundClocks[0].BreakOut);
         }
         
         private void btn_leavin_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].LeaveIn);
+            this.InsertPunchAttendance(this.foundClocks[0].LeaveIn);
         }
         
         private void btn_leaveout_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].LeaveOut);
+            this.InsertPunchAttendance(this.foundClocks[0].LeaveOut);
         }
         
         private void btn_sickin_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].SickIn);
+            this.InsertPunchAttendance(this.foundClocks[0].SickIn);
         }
         
         private void btn_sickout_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].SickOut);
+            this.InsertPunchAttendance(this.foundClocks[0].SickOut);
         }
         
         private void btn_businessin_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].BusinessIn);
+            this.InsertPunchAttendance(this.foundClocks[0].BusinessIn);
         }
         
         private void btn_businessout_Clicked(object sender, System.EventArgs e) {
-            this.InsertPunchAttendance(this.list2[0].BusinessOut);
+            this.InsertPunchAttendance(this.foundClocks[0].BusinessOut);
         }
         
         private async void ToolbarItem_Clicked(object sender, System.EventArgs e) {

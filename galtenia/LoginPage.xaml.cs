@@ -160,7 +160,7 @@ namespace galtenia
             // Disabling the button first stops a second tap from sending a parallel request. Each
             // exit path that shows a message enables it again.
             btn_login.IsEnabled = false;
-            if (ClassPublic.Connectivity2() == true)
+            if (ClassPublic.HasInternet() == true)
             {
                 if (string.IsNullOrWhiteSpace(username) || string.IsNullOrWhiteSpace(password))
                 {
@@ -248,13 +248,13 @@ namespace galtenia
                                 }
                                 // The permission is requested only when it is not already granted,
                                 // so the system dialog is not shown again on later sign-ins.
-                                var status2 = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
-                                if (status2 != PermissionStatus.Granted)
+                                var statusLocation = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
+                                if (statusLocation != PermissionStatus.Granted)
                                 {
                                     var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
-                                    status2 = results[Permission.Location];
+                                    statusLocation = results[Permission.Location];
                                 }
-                                if (status2 == PermissionStatus.Granted)
+                                if (statusLocation == PermissionStatus.Granted)
                                 {
                                     if (CrossGeolocator.Current.IsGeolocationEnabled == true)
                                     {
@@ -280,7 +280,7 @@ namespace galtenia
                                     await DisplayAlert("", resmgr.Value.GetString("locationmessage", ci), "ok");
                                     btn_login.IsEnabled = true;
                                 }
-                                else if (status2 != PermissionStatus.Unknown)
+                                else if (statusLocation != PermissionStatus.Unknown)
                                 {
                                     await DisplayAlert("", resmgr.Value.GetString("locationmessage", ci), "ok");
                                     btn_login.IsEnabled = true;
@@ -317,11 +317,11 @@ namespace galtenia
                 btn_login.IsEnabled = true;
             }
         }
-        public async void LoginUsingFingerPrint(bool checksss)
+        public async void LoginUsingFingerPrint(bool prompt)
         {
             if (Preferences.Get("AllowFingerPrint", false) == true)
             {
-                if (checksss == true)
+                if (prompt == true)
                 {
                     // Setting AllowAlternativeAuthentication lets the platform fall back to a
                     // device PIN or pattern.

@@ -155,7 +155,7 @@ namespace galtenia
                 // Turned off to block a second tap while the checks run; every early return turns
                 // it back on.
                 btn_sumbitaddress.IsEnabled = false;
-                if (ClassPublic.Connectivity2())
+                if (ClassPublic.HasInternet())
                 {
                     if (string.IsNullOrWhiteSpace(entry_url.Text))
                     {

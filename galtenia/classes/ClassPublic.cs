@@ -10,7 +10,7 @@ namespace galtenia.classes
         /// True only when the device reports full internet access; local or constrained access
         /// counts as offline.
         /// </summary>
-        public static bool Connectivity2()
+        public static bool HasInternet()
         {
             var connection = Connectivity.NetworkAccess;
             if (connection == NetworkAccess.Internet)
