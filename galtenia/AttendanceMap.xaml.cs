@@ -130,7 +130,7 @@ namespace galtenia {
                             }
                             if (((this.foundClocks[0].strMessage == "") 
                                         && (this.foundClocks != null))) {
-                                if ((Xamarin.Forms.Device.RuntimePlatform == "iOS")) {
+                                if ((Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS)) {
                                     this.map_attendance.HeightRequest = 300;
                                 }
                                 if (((this.foundClocks[0].WorkIn == null) 

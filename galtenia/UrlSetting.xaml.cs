@@ -30,7 +30,7 @@ namespace galtenia
         /// Backs every prompt on this page; it uses the resource set named by ResourceId, taken
         /// from the assembly that holds TranslateExtension, so the strings match the XAML labels.
         /// </summary>
-        static readonly Lazy<ResourceManager> resmgr = new Lazy<ResourceManager>(() => new ResourceManager("galtenia.AppResources", typeof(galtenia.Helpers.TranslateExtension).GetTypeInfo().Assembly));
+        static readonly Lazy<ResourceManager> resmgr = new Lazy<ResourceManager>(() => new ResourceManager(ResourceId, typeof(galtenia.Helpers.TranslateExtension).GetTypeInfo().Assembly));
         public UrlSetting()
         {
             InitializeComponent();
@@ -136,7 +136,7 @@ namespace galtenia
                 {
                     // Only Android is asked to close the app; on other platforms a "yes" does
                     // nothing.
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         DependencyService.Get<Exit>().closeapp();
                     }
