@@ -25,8 +25,8 @@ namespace galtenia {
                 this.GetData();
                 this.GetLoc();
                 if (global::Xamarin.Essentials.Preferences.ContainsKey("lat")) {
-                    Plugin.Geolocator.Abstractions.Position pos = new Plugin.Geolocator.Abstractions.Position(double.Parse(global::Xamarin.Essentials.Preferences.Get("lat", "0")), double.Parse(global::Xamarin.Essentials.Preferences.Get("long", "0")));
-                    this.map_attendance.MoveToRegion(global::Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new global::Xamarin.Forms.Maps.Position(pos.Latitude, pos.Longitude), global::Xamarin.Forms.Maps.Distance.FromMiles(0.5)));
+                    global::Xamarin.Forms.Maps.Position pos = new global::Xamarin.Forms.Maps.Position(double.Parse(global::Xamarin.Essentials.Preferences.Get("lat", "0")), double.Parse(global::Xamarin.Essentials.Preferences.Get("long", "0")));
+                    this.map_attendance.MoveToRegion(global::Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(pos, global::Xamarin.Forms.Maps.Distance.FromMiles(0.5)));
                 }
             }
             catch (Exception ex) {
